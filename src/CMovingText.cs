@@ -62,17 +62,18 @@ namespace TorveFen
 				Globals.GameInstance.GraphicsDevice,
 				drawingNumberWidth * text.Length + (drawingNumberWidth / 3 * 2),
 				numberHeight,
-				1,
-				SurfaceFormat.Color);
+				false,
+				SurfaceFormat.Color,
+				DepthFormat.None);
 
 			// Everything drawn before the target is reset goes into the output texture rather than
 			// the screen.
-			Globals.GameInstance.GraphicsDevice.SetRenderTarget(0, output);
-			Globals.GameInstance.GraphicsDevice.Clear(Color.TransparentBlack);
+			Globals.GameInstance.GraphicsDevice.SetRenderTarget(output);
+			Globals.GameInstance.GraphicsDevice.Clear(Color.Transparent);
 
 			// Begin Sprite Batch
 			SpriteBatch mySpriteBatch = new SpriteBatch(Globals.GameInstance.GraphicsDevice);
-			mySpriteBatch.Begin();
+			mySpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 			// Draw numbers
 			for (int i = 0; i < text.Length; i++)
@@ -110,11 +111,11 @@ namespace TorveFen
 			}
 
 			mySpriteBatch.End();
-			// Switching back to the back buffer has to happen before GetTexture reads the result.
-			Globals.GameInstance.GraphicsDevice.SetRenderTarget(0, null);
+			// Switching back to the back buffer has to happen before the result is used as a texture.
+			Globals.GameInstance.GraphicsDevice.SetRenderTarget(null);
 
 			// Return a texture
-			return output.GetTexture();
+			return output;
 		}
 
 		#endregion
@@ -123,7 +124,7 @@ namespace TorveFen
 
 		public void Draw(SpriteBatch mySpriteBatch)
 		{
-			mySpriteBatch.Draw(Texture, Location, null, new Color(255, 255, 255, (byte)Alpha), 0f,
+			mySpriteBatch.Draw(Texture, Location, null, new Color(255, 255, 255, Alpha), 0f,
 				new Vector2((float)(Texture.Width / 2), (float)(Texture.Height / 2)), Scale, 0, 0f);
 		}
 

@@ -89,7 +89,7 @@ namespace TorveFen {
                 DrawScoreboard(mySpriteBatch);
                 DrawNextPieces(mySpriteBatch);
 
-				if ((GameplayState == EGameplayState.Playing) && (Globals.Menu.CurrentMenu == EMenu.NoMenu)) {
+				if ((GameplayState == EGameplayState.Playing) && (Globals.Menu.CurrentMenu == ECurrentMenu.None)) {
 					DrawCursor(mySpriteBatch, CursorSquare.X, CursorSquare.Y);
 				}
 

@@ -333,7 +333,7 @@ namespace TorveFen {
             }
 
             if (!free) {
-				if (Globals.Menu.CurrentMenu == EMenu.NoMenu) {
+				if (Globals.Menu.CurrentMenu == ECurrentMenu.None) {
                     Globals.Menu.LoadGameOverMenu();
 				}
 			}

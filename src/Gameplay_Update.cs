@@ -206,7 +206,7 @@ namespace TorveFen {
 				}
 			}
 
-			if (Globals.Menu.CurrentMenu != EMenu.NoMenu) {
+			if (Globals.Menu.CurrentMenu != ECurrentMenu.None) {
 				return;
 			}
 

@@ -35,8 +35,8 @@ namespace TorveFen
             string CurrentLanguage = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
             Texts.LoadEnglish();
 
-            // Some displays report a refresh rate of 0, so 60 is assumed then.
-            FramesPerSecond = (GraphicsDevice.DisplayMode.RefreshRate == 0 ? 60 : GraphicsDevice.DisplayMode.RefreshRate);
+            // The display reports no refresh rate here, so 60 is assumed.
+            FramesPerSecond = 60;
 
             Globals.Menu = new CGameMenu();
             Globals.Menu.LoadMainMenu();
@@ -113,7 +113,7 @@ namespace TorveFen
                 
                 // During play, input is locked to the last controller used; any controller can
                 // drive the menus.
-                if (Globals.Menu.CurrentMenu == EGameMenu.None)
+                if (Globals.Menu.CurrentMenu == ECurrentMenu.None)
                     Input.LockPlayerIndexToLast();
                 else
                     Input.UnLockPlayerIndex();
@@ -146,7 +146,7 @@ namespace TorveFen
 
             GraphicsDevice.Clear(Color.Black);
 
-            MySpriteBatch.Begin();
+            MySpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             MySpriteBatch.Draw(Globals.Options.BackgroundTexture, new Vector2(0, 0), Color.White);
 
             Gameplay.Draw(MySpriteBatch, false);
