@@ -172,11 +172,16 @@ namespace TorveFen
                     if (MenuItems[i].Text == Texts.MainMenu_UnlockFullGame)
                     {
                         // The list shrinks by one here; if the removed entry was selected, the
-                        // selection is reset rather than left on the item below it.
+                        // selection is reset rather than left on the item below it, and a
+                        // selection below it moves up with its entry.
                         MenuItems.RemoveAt(i);
                         if (SelectedIndex == i)
                         {
                             SetMainMenuInitialSelectedIndex();
+                        }
+                        else if (SelectedIndex > i)
+                        {
+                            SelectedIndex--;
                         }
                         break;
                     }
