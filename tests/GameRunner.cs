@@ -35,7 +35,7 @@ namespace TorveFen.Tests
     {
         public static readonly string DataFolder = Path.Combine(Path.GetTempPath(), "TorveFen.Tests-" + Guid.NewGuid().ToString("N"));
         public static readonly string SaveFolder = Path.Combine(DataFolder, "SavedGames", "360 Lines");
-        public static MyGame Game;
+        public static MyGame RunningGame;
         public static Thread GameThread;
         static Exception GameError;
 
@@ -63,9 +63,9 @@ namespace TorveFen.Tests
             {
                 try
                 {
-                    Game = new MyGame();
-                    Game.Components.Add(new GameRunner(Game));
-                    Game.Run();
+                    RunningGame = new MyGame();
+                    RunningGame.Components.Add(new GameRunner(RunningGame));
+                    RunningGame.Run();
                 }
                 catch (Exception e) { GameError = e; }
             });

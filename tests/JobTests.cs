@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -375,17 +376,14 @@ namespace TorveFen.Tests
         public void Music_EachSongEndingStartsTheNext()
         {
             MainMenu();
-            int first = On(() => Songs.CurrentSongIndex);
-            for (int i = 1; i <= 3; i++)
+            List<int> played = new List<int> { On(() => Songs.Playlist.IndexOf(MediaPlayer.Queue.ActiveSong)) };
+            Until(() =>
             {
-                int next = (first + i) % 3;
-                Until(() => Songs.CurrentSongIndex == next);
-                On(() =>
-                {
-                    Assert.Same(Songs.Playlist[next], MediaPlayer.Queue.ActiveSong);
-                    Assert.Equal(MediaState.Playing, MediaPlayer.State);
-                });
-            }
+                int song = Songs.Playlist.IndexOf(MediaPlayer.Queue.ActiveSong);
+                if (song != played.Last()) played.Add(song);
+                return played.Count == 4;
+            });
+            for (int i = 1; i < played.Count; i++) Assert.Equal((played[i - 1] + 1) % 3, played[i]);
         }
 
         [Fact]
@@ -412,7 +410,7 @@ namespace TorveFen.Tests
             MainMenu();
             Select(Texts.MainMenu_Exit);
             bool clickFinished = false;
-            On(() => GameRunner.Game.Exiting += (sender, e) => clickFinished = CGameMenu.LastPlayingSound.State == SoundState.Stopped);
+            On(() => RunningGame.Exiting += (sender, e) => clickFinished = CGameMenu.LastPlayingSound.State == SoundState.Stopped);
 
             On(() => Stubs.VirtualController.Held.Add(Buttons.A));
             Assert.True(GameThread.Join(TimeSpan.FromSeconds(20)));
