@@ -160,8 +160,9 @@ namespace TorveFen.Tests
             Hold(16, Buttons.DPadRight);
             Assert.Equal(3, On(() => Gameplay.CursorSquare.X));
 
-            Hold(20, Buttons.DPadLeft, Buttons.DPadRight);
-            Assert.Equal(3, On(() => Gameplay.CursorSquare.X));
+            MainMenu();
+            Hold(2, Buttons.DPadUp, Buttons.DPadDown);
+            Assert.Equal(Texts.MainMenu_NewGame, SelectedText());
         }
 
         [Fact]
