@@ -11,10 +11,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public enum MessageBoxIcon
     {
-        None,
-        Error,
-        Warning,
-        Alert
+        Error
     }
 
     public static class Guide
