@@ -1278,7 +1278,7 @@ namespace TorveFen
             {
                 SelectedIndex = 0;
             }
-            LongestOptionWithValueStringWidth = GetLongestStringWidth(Texts.OptionsMenu_SoundVolume, Texts.OptionsMenu_MusicVolume, Texts.OptionsMenu_Vibration, Texts.OptionsMenu_CursorAnimation, Texts.OptionsMenu_Pieces);
+            LongestOptionWithValueStringWidth = GetLongestStringWidth(Texts.OptionsMenu_SoundVolume, Texts.OptionsMenu_MusicVolume, Texts.OptionsMenu_Vibration, Texts.OptionsMenu_CursorAnimation, Texts.OptionsMenu_ShowNext, Texts.OptionsMenu_Pieces);
             // Width is the padding, the widest label and thirty volume marks, so the bars fit
             // inside the panel.
             PanelContentWidth = PanelPaddingHorizontal + LongestOptionWithValueStringWidth + 30 * Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);

@@ -111,6 +111,7 @@ namespace TorveFen
 			}
 
 			mySpriteBatch.End();
+			mySpriteBatch.Dispose();
 			// Switching back to the back buffer has to happen before the result is used as a texture.
 			Globals.GameInstance.GraphicsDevice.SetRenderTarget(null);
 

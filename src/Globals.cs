@@ -82,10 +82,11 @@ namespace TorveFen
                 using (StorageContainer Container = MyStorageDevice.Device.OpenContainer(Texts.GameName))
                 {
                     FileName = Path.Combine(Container.Path, FileName);
-                    FileStream ObjectFileStream = File.Create(FileName);
-                    XmlSerializer ObjectXMLSerializer = new XmlSerializer(ObjectToSerialize.GetType());
-                    ObjectXMLSerializer.Serialize(ObjectFileStream, ObjectToSerialize);
-                    ObjectFileStream.Close();
+                    using (FileStream ObjectFileStream = File.Create(FileName))
+                    {
+                        XmlSerializer ObjectXMLSerializer = new XmlSerializer(ObjectToSerialize.GetType());
+                        ObjectXMLSerializer.Serialize(ObjectFileStream, ObjectToSerialize);
+                    }
                 }
             }
         }
@@ -100,10 +101,11 @@ namespace TorveFen
             using (StorageContainer Container = MyStorageDevice.Device.OpenContainer(Texts.GameName))
             {
                 FileName = Path.Combine(Container.Path, FileName);
-                FileStream ObjectFileStream = File.OpenRead(FileName);
-                XmlSerializer ObjectXMLSerializer = new XmlSerializer(typeof(t));
-                ObjectToDeserialize = (t)ObjectXMLSerializer.Deserialize(ObjectFileStream);
-                ObjectFileStream.Close();
+                using (FileStream ObjectFileStream = File.OpenRead(FileName))
+                {
+                    XmlSerializer ObjectXMLSerializer = new XmlSerializer(typeof(t));
+                    ObjectToDeserialize = (t)ObjectXMLSerializer.Deserialize(ObjectFileStream);
+                }
             }
         }
 

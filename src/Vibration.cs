@@ -20,6 +20,10 @@ namespace TorveFen
 		{
 			if (Globals.Options.VibrationEnabled)
 			{
+				// A rumble still running on another pad is stopped there, since Update only stops
+				// the pad remembered last.
+				if (FramesRemaining >= 0 && UsedPlayerIndex != Input.LastUsedPlayerIndex)
+					GamePad.SetVibration(UsedPlayerIndex, 0, 0);
 				FramesRemaining = FramesLength;
 				// The pad is remembered so the stop in Update reaches the same pad even if another
 				// player acts meanwhile.
