@@ -70,7 +70,7 @@ namespace TorveFen
         {
             get
             {
-                return (1280 - PanelWidth) / 2;
+                return (Constants.ScreenWidth - PanelWidth) / 2;
             }
         }
 
@@ -84,11 +84,11 @@ namespace TorveFen
             {
                 if (Gameplay.GameplayState == EGameplayState.NoGame && CurrentMenu == ECurrentMenu.Main)
                 {
-                    return 720 - (TitleY + 25) - PanelHeight;
+                    return Constants.ScreenHeight - (TitleY + 25) - PanelHeight;
                 }
                 else
                 {
-                    return (720 - PanelHeight) / 2;
+                    return (Constants.ScreenHeight - PanelHeight) / 2;
                 }
             }
         }
@@ -219,7 +219,7 @@ namespace TorveFen
         {
             // Advances one fortieth of a turn per call, so the selected item's wobble repeats
             // every 40 frames.
-            AnimationAngle += Math.PI / 20;
+            AnimationAngle += Constants.MenuAnimationAngleVelocity;
             if (AnimationAngle > 2 * Math.PI)
             {
                 AnimationAngle -= 2 * Math.PI;
@@ -424,7 +424,7 @@ namespace TorveFen
                                 // repeat counter has run down to zero.
                                 if ((!Input.PreviousPressedState.MenuLeft) || (Input.PreviousPressedState.MenuLeft && MenuWaitToRepeatKeyCounter == 0))
                                 {
-                                    MenuWaitToRepeatKeyCounter = (!Input.PreviousPressedState.MenuLeft) ? 25 : 5;
+                                    MenuWaitToRepeatKeyCounter = (!Input.PreviousPressedState.MenuLeft) ? Constants.MenuWaitToRepeatKeyLongPause : Constants.MenuWaitToRepeatKeyShortPause;
                                     // Bars stay within 0..30; the move sound plays only when the
                                     // value actually changed.
                                     if (SelectedIndex == 0 && Globals.Options.SoundVolumeBars > 0)
@@ -449,13 +449,13 @@ namespace TorveFen
                             {
                                 if ((!Input.PreviousPressedState.MenuRight) || (Input.PreviousPressedState.MenuRight && MenuWaitToRepeatKeyCounter == 0))
                                 {
-                                    MenuWaitToRepeatKeyCounter = (!Input.PreviousPressedState.MenuRight) ? 25 : 5;
-                                    if (SelectedIndex == 0 && Globals.Options.SoundVolumeBars < 30)
+                                    MenuWaitToRepeatKeyCounter = (!Input.PreviousPressedState.MenuRight) ? Constants.MenuWaitToRepeatKeyLongPause : Constants.MenuWaitToRepeatKeyShortPause;
+                                    if (SelectedIndex == 0 && Globals.Options.SoundVolumeBars < Constants.TotalVolumeBars)
                                     {
                                         Globals.Options.SoundVolumeBars++;
                                         Sounds.MenuMove.Play();
                                     }
-                                    if (SelectedIndex == 1 && Globals.Options.MusicVolumeBars < 30)
+                                    if (SelectedIndex == 1 && Globals.Options.MusicVolumeBars < Constants.TotalVolumeBars)
                                     {
                                         Globals.Options.MusicVolumeBars++;
                                         Sounds.MenuMove.Play();
@@ -790,7 +790,7 @@ namespace TorveFen
 
             if (Gameplay.GameplayState == EGameplayState.NoGame && CurrentMenu == ECurrentMenu.Main)
             {
-                MySpriteBatch.Draw(Textures.Title, new Vector2((1280 - Textures.Title.Width) / 2, TitleY), Color.White);
+                MySpriteBatch.Draw(Textures.Title, new Vector2((Constants.ScreenWidth - Textures.Title.Width) / 2, TitleY), Color.White);
             }
 
             #region Menu Items
@@ -814,7 +814,7 @@ namespace TorveFen
                 string Text = MenuItems[i].Text;
                 // Items are centred on the screen using the font they are drawn in; the selected
                 // one is bold, and its measured width includes that.
-                Vector2 g = new Vector2((1280 - Convert.ToInt32(((i == SelectedIndex) ? Textures.MenuBoldSpriteFont : Textures.MenuSpriteFont).MeasureString(Text).X)) / 2, Grid2PixelY(MenuItemGridY));
+                Vector2 g = new Vector2((Constants.ScreenWidth - Convert.ToInt32(((i == SelectedIndex) ? Textures.MenuBoldSpriteFont : Textures.MenuSpriteFont).MeasureString(Text).X)) / 2, Grid2PixelY(MenuItemGridY));
                 // Options items are left-aligned instead, so their value controls can sit in a
                 // column to the right.
                 if (CurrentMenu == ECurrentMenu.Options)
@@ -824,7 +824,7 @@ namespace TorveFen
                 if (i == SelectedIndex)
                 {
                     // Moves only the selected item side to side by up to 2 pixels.
-                    g.X += (float)(Math.Sin(AnimationAngle) * 2);
+                    g.X += (float)(Math.Sin(AnimationAngle) * Constants.MenuAnimationRadius);
                 }
 
                 // Display item string.
@@ -850,7 +850,7 @@ namespace TorveFen
                         int MarkSeparation = Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
                         // One "I" mark per possible bar, 30 in all, matching the upper limit
                         // enforced in Update.
-                        for (int p = 1; p <= 30; p++)
+                        for (int p = 1; p <= Constants.TotalVolumeBars; p++)
                         {
                             Color MarkColor;
                             if (i == 0)
@@ -933,7 +933,7 @@ namespace TorveFen
                 DrawStringWithShadow(MySpriteBatch, Texts.Name, new Vector2(NameX, Grid2PixelY(0)), DrawColor);
                 DrawStringWithShadow(MySpriteBatch, Texts.Score, new Vector2(ScoreX, Grid2PixelY(0)), DrawColor);
 
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < Constants.MaxHighScoresCount; i++)
                 {
                     int PositionY = Grid2PixelY(i + 1);
 
@@ -1281,7 +1281,7 @@ namespace TorveFen
             LongestOptionWithValueStringWidth = GetLongestStringWidth(Texts.OptionsMenu_SoundVolume, Texts.OptionsMenu_MusicVolume, Texts.OptionsMenu_Vibration, Texts.OptionsMenu_CursorAnimation, Texts.OptionsMenu_ShowNext, Texts.OptionsMenu_Pieces);
             // Width is the padding, the widest label and thirty volume marks, so the bars fit
             // inside the panel.
-            PanelContentWidth = PanelPaddingHorizontal + LongestOptionWithValueStringWidth + 30 * Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
+            PanelContentWidth = PanelPaddingHorizontal + LongestOptionWithValueStringWidth + Constants.TotalVolumeBars * Convert.ToInt32(Textures.MenuSpriteFont.MeasureString("I").X);
 
         }
 

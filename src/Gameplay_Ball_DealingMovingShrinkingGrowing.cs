@@ -19,8 +19,8 @@ namespace TorveFen {
         /// </summary>
         public static void CreateDealingSquares() {
             DealingSquaresVectors = new List<SOriginDestinationVector>();
-            for (int x = 0; x < 9; x++) {
-                for (int y = 0; y < 9; y++) {
+            for (int x = 0; x < Constants.BoardSize; x++) {
+                for (int y = 0; y < Constants.BoardSize; y++) {
                     SOriginDestinationVector odv = new SOriginDestinationVector();
                     odv.Origin = new Vector2(-100, -100);
                     odv.Destination = GetSquareVector(x, y);
@@ -29,21 +29,21 @@ namespace TorveFen {
                         // tile can start beyond a corner.
                         odv.Origin.X = RandomGenerator.Next(-164, 1380);
                         if (y < 4) {
-                            odv.Origin.Y = -64 - RandomGenerator.Next(100);
+                            odv.Origin.Y = -Constants.SquareSize - RandomGenerator.Next(100);
                         }
                         else {
-                            odv.Origin.Y = 720 + RandomGenerator.Next(100);
+                            odv.Origin.Y = Constants.ScreenHeight + RandomGenerator.Next(100);
                         }
                     }
                     else {
                         odv.Origin.Y = RandomGenerator.Next(-164, 820);
                         if (x < 4) {
-                            odv.Origin.X = -64 - RandomGenerator.Next(100);
+                            odv.Origin.X = -Constants.SquareSize - RandomGenerator.Next(100);
                         }
                         else {
                             // Starts just past the right edge of the 1280-wide screen. The extra
                             // 0..99 spreads the tiles out.
-                            odv.Origin.X = 1280 + RandomGenerator.Next(100);
+                            odv.Origin.X = Constants.ScreenWidth + RandomGenerator.Next(100);
                         }
                     }
                     DealingSquaresVectors.Add(odv);
@@ -60,7 +60,7 @@ namespace TorveFen {
         /// </summary>
         public static void AddNextBalls() {
             while (NextBalls.Count < 3) {
-                NextBalls.Add(new CBall(RandomGenerator.Next(7), EBallState.Growing));
+                NextBalls.Add(new CBall(RandomGenerator.Next(Constants.BallColors), EBallState.Growing));
             }
         }
 
@@ -102,8 +102,8 @@ namespace TorveFen {
         public static List<Point> GetFreeSpaces() {
             List<Point> freeSpaces = new List<Point>();
 
-            for (int y = 0; y < 9; y++) {
-                for (int x = 0; x < 9; x++) {
+            for (int y = 0; y < Constants.BoardSize; y++) {
+                for (int x = 0; x < Constants.BoardSize; x++) {
                     if (BoardBalls[x, y] == null) {
                         freeSpaces.Add(new Point(x, y));
                     }
@@ -128,11 +128,11 @@ namespace TorveFen {
         public static int GetSquareX(int x) {
             // Board origin is at (352, 72) and each square is 64 pixels. Column 8 starts at 864,
             // so the board spans 352..928.
-            return 352 + (x * 64);
+            return Constants.BoardX + (x * Constants.SquareSize);
         }
 
         public static int GetSquareY(int y) {
-            return 72 + (y * 64);
+            return Constants.BoardY + (y * Constants.SquareSize);
         }
 
         public static Vector2 GetSquareVector(int x, int y) {

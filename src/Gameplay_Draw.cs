@@ -17,7 +17,7 @@ namespace TorveFen {
 			int currentCursorOpacity = 189 + (int)(Convert.ToDouble(63) * (Globals.Options.CursorAnimationEnabled ? Math.Cos(CursorAnimationAngle) : 1.0));
 
 			mySpriteBatch.Draw(Textures.Cursor,
-				new Vector2(GetSquareX(x) - ((Textures.Cursor.Width - 64) / 2), GetSquareY(y) - ((Textures.Cursor.Height - 64) / 2)),
+				new Vector2(GetSquareX(x) - ((Textures.Cursor.Width - Constants.SquareSize) / 2), GetSquareY(y) - ((Textures.Cursor.Height - Constants.SquareSize) / 2)),
 				new Color(Color.White, (byte)currentCursorOpacity));
 		}
 
@@ -28,11 +28,11 @@ namespace TorveFen {
 
 			// Centres the preview in the 352-pixel panel right of the board, which starts at x
 			// 928. With three balls, startInX is 928 + (352 - 192) / 2 = 1008.
-			int startInX = 928 + ((352 - 64 * NextBalls.Count) / 2);
+			int startInX = Constants.BoardRight + ((352 - Constants.SquareSize * NextBalls.Count) / 2);
 			int startInY = 328;
 
 			for (int i = 0; i < NextBalls.Count; i++) {
-                Vector2 vector = new Vector2(startInX + i * 64, startInY);
+                Vector2 vector = new Vector2(startInX + i * Constants.SquareSize, startInY);
                 mySpriteBatch.Draw(Textures.BoardSquare, vector, Color.White);
                 mySpriteBatch.Draw(NextBalls[i].Texture, vector, Color.White);
 			}
@@ -40,7 +40,7 @@ namespace TorveFen {
 
 		public static void DrawBoardBack(SpriteBatch mySpriteBatch, float transparencyLevel) {
 			mySpriteBatch.Draw(Textures.BoardBack,
-				new Vector2((1280 - Textures.BoardBack.Width) / 2, (720 - Textures.BoardBack.Height) / 2),
+				new Vector2((Constants.ScreenWidth - Textures.BoardBack.Width) / 2, (Constants.ScreenHeight - Textures.BoardBack.Height) / 2),
 				new Color(Color.White, transparencyLevel));
 		}
 
@@ -50,10 +50,10 @@ namespace TorveFen {
 
             Vector2 vectorScoreText = Textures.ScoreboardSpriteFont.MeasureString(Texts.Scoreboard_Score);
             // Centres the two-line block in the 352-pixel left panel, label line above score line.
-            Vector2 vectorText = new Vector2((352 - vectorScoreText.X) / 2, (720 - (vectorScoreText.Y * 2)) / 2);
+            Vector2 vectorText = new Vector2((Constants.BoardX - vectorScoreText.X) / 2, (Constants.ScreenHeight - (vectorScoreText.Y * 2)) / 2);
             // Width is worked out from the "0" glyph times the digit count, matching the
             // monospaced drawing below.
-            Vector2 vectorScore = new Vector2((int)((352 - width * sScore.Length) / 2), vectorText.Y + vectorScoreText.Y);
+            Vector2 vectorScore = new Vector2((int)((Constants.BoardX - width * sScore.Length) / 2), vectorText.Y + vectorScoreText.Y);
             Vector2 vectorShadow = new Vector2(3, 3);
 
 			// Shadow
@@ -73,10 +73,10 @@ namespace TorveFen {
             // Dealing squares
             if (GameplayState == EGameplayState.DealingSquares) {
                 // The board background fades in over the same 180 frames as the flying squares.
-                DrawBoardBack(mySpriteBatch, Convert.ToSingle((double)DealingSquaresCurrentFrame / 180.0));
+                DrawBoardBack(mySpriteBatch, Convert.ToSingle((double)DealingSquaresCurrentFrame / Constants.DealingFrames));
 
                 foreach (SOriginDestinationVector vectors in DealingSquaresVectors) {
-                    Vector2 vector = Vector2.SmoothStep(vectors.Origin, vectors.Destination, Convert.ToSingle((double)DealingSquaresCurrentFrame / 180));
+                    Vector2 vector = Vector2.SmoothStep(vectors.Origin, vectors.Destination, Convert.ToSingle((double)DealingSquaresCurrentFrame / Constants.DealingFrames));
                     mySpriteBatch.Draw(Textures.BoardSquare, vector, Color.White);
                 }
             }
@@ -93,8 +93,8 @@ namespace TorveFen {
 					DrawCursor(mySpriteBatch, CursorSquare.X, CursorSquare.Y);
 				}
 
-				for (int y = 0; y < 9; y++) {
-                    for (int x = 0; x < 9; x++) {
+				for (int y = 0; y < Constants.BoardSize; y++) {
+                    for (int x = 0; x < Constants.BoardSize; x++) {
                         Texture2D squareTexture;
                         Color squareTextureColor;
 
@@ -125,8 +125,8 @@ namespace TorveFen {
                                     ballRectangle = new Rectangle(
                                         GetSquareX(x),
                                         GetSquareY(y),
-                                        64,
-                                        64);
+                                        Constants.SquareSize,
+                                        Constants.SquareSize);
                             }
                             else {
                                 // Growing or shrinking balls are drawn centred, with BallsSize as

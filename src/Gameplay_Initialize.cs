@@ -26,7 +26,7 @@ namespace TorveFen {
             Stats_HighestScoringMove = 0;
 
             // Board clear
-            Gameplay.BoardBalls = new CBall[9, 9];
+            Gameplay.BoardBalls = new CBall[Constants.BoardSize, Constants.BoardSize];
             Gameplay.MovingTexts.Clear();
             Gameplay.CursorSquare = new Point(4, 4);
             Gameplay.SelectedSquare = null;

@@ -4,7 +4,7 @@ namespace TorveFen {
 	static partial class Gameplay {
         // Returns if a coordinate is inside the board
         public static bool IsValidCoordinate(int c) {
-            if ((c >= 0) && (c <= 9 - 1)) {
+            if ((c >= 0) && (c <= Constants.BoardSize - 1)) {
                 return true;
             }
             return false;
@@ -80,22 +80,22 @@ namespace TorveFen {
             int ballsFound = 1;
 
             // Add lines to linesFound and balls to ballsFound
-            if (hLen >= 5) {
+            if (hLen >= Constants.MinBallsPerLine) {
                 linesFound += 1;
                 ballsFound += hLen - 1;
             }
 
-            if (vLen >= 5) {
+            if (vLen >= Constants.MinBallsPerLine) {
                 linesFound += 1;
                 ballsFound += vLen - 1;
             }
 
-            if (d1Len >= 5) {
+            if (d1Len >= Constants.MinBallsPerLine) {
                 linesFound += 1;
                 ballsFound += d1Len - 1;
             }
 
-            if (d2Len >= 5) {
+            if (d2Len >= Constants.MinBallsPerLine) {
                 linesFound += 1;
                 ballsFound += d2Len - 1;
             }
@@ -142,7 +142,7 @@ namespace TorveFen {
             int len = 1;
             CBall initialBall = BoardBalls[startSquare.X, startSquare.Y];
 
-            for (int x = startSquare.X + 1; x < 9; x++) {
+            for (int x = startSquare.X + 1; x < Constants.BoardSize; x++) {
                 CBall currentBall = BoardBalls[x, startSquare.Y];
                 if ((currentBall == null) ||
                     (currentBall.Color != initialBall.Color) ||
@@ -174,7 +174,7 @@ namespace TorveFen {
                 initialBall.State = EBallState.Shrinking;
             }
             else {
-                if (len >= 5) {
+                if (len >= Constants.MinBallsPerLine) {
                     CheckHorizontaLine(startSquare, true);
                 }
             }
@@ -186,7 +186,7 @@ namespace TorveFen {
             int len = 1;
             CBall initialBall = BoardBalls[startSquare.X, startSquare.Y];
 
-            for (int y = startSquare.Y + 1; y < 9; y++) {
+            for (int y = startSquare.Y + 1; y < Constants.BoardSize; y++) {
                 CBall currentBall = BoardBalls[startSquare.X, y];
                 if ((currentBall == null) ||
                     (currentBall.Color != initialBall.Color) ||
@@ -218,7 +218,7 @@ namespace TorveFen {
                 initialBall.State = EBallState.Shrinking;
             }
             else {
-                if (len >= 5) {
+                if (len >= Constants.MinBallsPerLine) {
                     CheckVerticalLine(startSquare, true);
                 }
             }
@@ -264,7 +264,7 @@ namespace TorveFen {
                 initialBall.State = EBallState.Shrinking;
             }
             else {
-                if (len >= 5) {
+                if (len >= Constants.MinBallsPerLine) {
                     CheckDiagonal1Line(startSquare, true);
                 }
             }
@@ -309,7 +309,7 @@ namespace TorveFen {
                 initialBall.State = EBallState.Shrinking;
             }
             else {
-                if (len >= 5) {
+                if (len >= Constants.MinBallsPerLine) {
                     CheckDiagonal2Line(startSquare, true);
                 }
             }
@@ -324,8 +324,8 @@ namespace TorveFen {
         public static void CheckGameOver() {
             bool free = false;
 
-            for (int y = 0; y < 9; y++) {
-                for (int x = 0; x < 9; x++) {
+            for (int y = 0; y < Constants.BoardSize; y++) {
+                for (int x = 0; x < Constants.BoardSize; x++) {
                     if (BoardBalls[x, y] == null) {
                         free = true;
                     }

@@ -10,11 +10,11 @@ namespace TorveFen {
 		public static void UpdateDealingSquares() {
 			// At frame 180 the deal ends and the first balls are placed. PutNextBalls switches the
 			// state, so this branch runs once.
-			if (DealingSquaresCurrentFrame == 180) {
+			if (DealingSquaresCurrentFrame == Constants.DealingFrames) {
 				DealingSquaresVectors.Clear();
 				PutNextBalls();
 			}
-			else if (DealingSquaresCurrentFrame < 180) {
+			else if (DealingSquaresCurrentFrame < Constants.DealingFrames) {
 				DealingSquaresCurrentFrame += 1;
 			}
 		}
@@ -25,8 +25,8 @@ namespace TorveFen {
 			}
 
 			if (Gameplay.BallsSize == 32) {
-				for (int y = 0; y < 9; y++) {
-					for (int x = 0; x < 9; x++) {
+				for (int y = 0; y < Constants.BoardSize; y++) {
+					for (int x = 0; x < Constants.BoardSize; x++) {
 						// All grown balls become Normal before line checks, since the scans ignore
 						// any ball that isn't Normal.
 						if ((BoardBalls[x, y] != null) && (BoardBalls[x, y].State == EBallState.Growing)) {
@@ -67,8 +67,8 @@ namespace TorveFen {
 			}
 
 			if (BallsSize == 0) {
-				for (int y = 0; y < 9; y++) {
-					for (int x = 0; x < 9; x++) {
+				for (int y = 0; y < Constants.BoardSize; y++) {
+					for (int x = 0; x < Constants.BoardSize; x++) {
 						if ((BoardBalls[x, y] != null) && (BoardBalls[x, y].State == EBallState.Shrinking)) {
 							BoardBalls[x, y] = null;
 						}
@@ -101,29 +101,27 @@ namespace TorveFen {
 			}
 
 			if (BallMovingCurrentPixel.X < destPixel.X) {
-				BallMovingCurrentPixel.X += 8;
+				BallMovingCurrentPixel.X += Constants.BallPixelsPerFrame;
 			}
 			if (BallMovingCurrentPixel.X > destPixel.X) {
-				BallMovingCurrentPixel.X -= 8;
+				BallMovingCurrentPixel.X -= Constants.BallPixelsPerFrame;
 			}
 
 			if (BallMovingCurrentPixel.Y < destPixel.Y) {
-				BallMovingCurrentPixel.Y += 8;
+				BallMovingCurrentPixel.Y += Constants.BallPixelsPerFrame;
 			}
 			if (BallMovingCurrentPixel.Y > destPixel.Y) {
-				BallMovingCurrentPixel.Y -= 8;
+				BallMovingCurrentPixel.Y -= Constants.BallPixelsPerFrame;
 			}
 		}
 
 		public static void UpdatePlaying() {
             // One full cosine cycle every 120 frames.
-            const double pisix = 2 * Math.PI / 120;		// 360 / 120 = 3
-
 			// Update cursor animation effect
-			Gameplay.CursorAnimationAngle += pisix;
+			Gameplay.CursorAnimationAngle += Constants.CursorAnimationAngleVelocity;
 			// Wraps after two full cycles, or 4π, so the angle stays small.
-			if (Gameplay.CursorAnimationAngle > 2 * pisix * 60) {
-				Gameplay.CursorAnimationAngle -= 2 * pisix * 60;
+			if (Gameplay.CursorAnimationAngle > 2 * Constants.CursorAnimationAngleVelocity * 60) {
+				Gameplay.CursorAnimationAngle -= 2 * Constants.CursorAnimationAngleVelocity * 60;
 			}
 
 			#region Cursor Movement

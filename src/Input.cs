@@ -118,13 +118,13 @@ namespace TorveFen
 					PressedState.Right ||
 					PressedState.Up ||
 					PressedState.Down)
-					WaitToRepeatCounter = 15;
+					WaitToRepeatCounter = Constants.WaitToRepeatKeyShortPause;
 
 			if ((PressedState.Left && !PreviousPressedState.Left) ||
 				(PressedState.Right && !PreviousPressedState.Right) ||
 				(PressedState.Up && !PreviousPressedState.Up) ||
 				(PressedState.Down && !PreviousPressedState.Down))
-				WaitToRepeatCounter = 15;
+				WaitToRepeatCounter = Constants.WaitToRepeatKeyShortPause;
 		}
 
 		/// <summary>

@@ -86,8 +86,8 @@ namespace TorveFen
 
 		public static void LoadEnglish()
 		{
-			// Built with string.Format from two integer literals, giving "Version 1.0".
-			Version = string.Format("Version {0}.{1}", 1, 0);
+			// Built with string.Format from the version numbers, giving "Version 1.0".
+			Version = string.Format("Version {0}.{1}", Constants.GameVersionMajor, Constants.GameVersionMinor);
 
 			MainMenu_ContinueGame = "Continue Game";
 			MainMenu_NewGame = "New Game";
