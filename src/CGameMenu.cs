@@ -710,13 +710,13 @@ namespace TorveFen
 
         public void DrawSmallStringWithShadow(SpriteBatch MySpriteBatch, string Text, Vector2 Location, Color TextColor)
         {
-            MySpriteBatch.DrawString(Textures.MenuSmallSpriteFont, Text, Location + new Vector2((float)ShadowDistance / 1.2f, (float)ShadowDistance / 1.2f), ShadowColor);
+            MySpriteBatch.DrawString(Textures.MenuSmallSpriteFont, Text, Location + new Vector2(ShadowDistance / 1.2f, ShadowDistance / 1.2f), ShadowColor);
             MySpriteBatch.DrawString(Textures.MenuSmallSpriteFont, Text, Location, TextColor);
         }
 
         public void DrawSmallStringWithShadowBold(SpriteBatch MySpriteBatch, string Text, Vector2 Location, Color TextColor)
         {
-            MySpriteBatch.DrawString(Textures.MenuSmallBoldSpriteFont, Text, Location + new Vector2((float)ShadowDistance / 1.2f, (float)ShadowDistance / 1.2f), ShadowColor);
+            MySpriteBatch.DrawString(Textures.MenuSmallBoldSpriteFont, Text, Location + new Vector2(ShadowDistance / 1.2f, ShadowDistance / 1.2f), ShadowColor);
             MySpriteBatch.DrawString(Textures.MenuSmallBoldSpriteFont, Text, Location, TextColor);
         }
 
@@ -732,7 +732,7 @@ namespace TorveFen
             // row.
             Location.Y += 11;
 
-            MySpriteBatch.Draw(Textures.Bullet, Location + new Vector2((float)ShadowDistance / 1.2f, (float)ShadowDistance / 1.2f), ShadowColor);
+            MySpriteBatch.Draw(Textures.Bullet, Location + new Vector2(ShadowDistance / 1.2f, ShadowDistance / 1.2f), ShadowColor);
             MySpriteBatch.Draw(Textures.Bullet, Location, BulletColor);
         }
 
@@ -828,14 +828,13 @@ namespace TorveFen
                 }
 
                 // Display item string.
-                string s = MenuItems[i].Text;
                 if (i == SelectedIndex)
                 {
-                    DrawStringWithShadowBold(MySpriteBatch, s, g, DrawColor);
+                    DrawStringWithShadowBold(MySpriteBatch, Text, g, DrawColor);
                 }
                 else
                 {
-                    DrawStringWithShadow(MySpriteBatch, s, g, DrawColor);
+                    DrawStringWithShadow(MySpriteBatch, Text, g, DrawColor);
                 }
 
                 // Display option format specific controls.

@@ -42,8 +42,8 @@ namespace TorveFen
 			// Adding 32 to the cell position places the text 32 pixels right and down from it;
 			// Draw uses the texture's centre as its origin.
 			Location = new Vector2(
-				(float)(Gameplay.GetSquareX(squarePoint.X) + 32),
-				(float)(Gameplay.GetSquareY(squarePoint.Y) + 32));
+				Gameplay.GetSquareX(squarePoint.X) + 32,
+				Gameplay.GetSquareY(squarePoint.Y) + 32);
 		}
 
 		#region Graphics
@@ -126,7 +126,7 @@ namespace TorveFen
 		public void Draw(SpriteBatch mySpriteBatch)
 		{
 			mySpriteBatch.Draw(Texture, Location, null, new Color(255, 255, 255, Alpha), 0f,
-				new Vector2((float)(Texture.Width / 2), (float)(Texture.Height / 2)), Scale, 0, 0f);
+				new Vector2(Texture.Width / 2, Texture.Height / 2), Scale, 0, 0f);
 		}
 
 		public void Update()
@@ -134,7 +134,7 @@ namespace TorveFen
 			Frame++;
 			// The growth step falls from 1/60 by 3 in the divisor on each frame: 1/60, 1/63, 1/66
 			// and so on. Scale starts at 0, so the text grows out of nothing.
-			Scale += 1f / (float)Scale2;
+			Scale += 1f / Scale2;
 			Scale2 += 3;
 
 			// Fading waits until the text reaches 0.6 scale, after which Alpha drops by 4 per

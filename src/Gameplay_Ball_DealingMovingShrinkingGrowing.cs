@@ -120,7 +120,7 @@ namespace TorveFen {
         public static void DrawStringMonospaced(SpriteBatch mySpriteBatch, SpriteFont font, string text, Vector2 position, int characterWidth, Color color) {
             for (int index = 0; index <= text.Length - 1; index++) {
                 float positionCorrector = font.MeasureString(text[index].ToString()).X;
-                Vector2 vector = new Vector2((float)(position.X + (index * characterWidth) + Convert.ToInt32((characterWidth - positionCorrector) / 2)), (float)position.Y);
+                Vector2 vector = new Vector2(position.X + (index * characterWidth) + Convert.ToInt32((characterWidth - positionCorrector) / 2), position.Y);
                 mySpriteBatch.DrawString(font, text[index].ToString(), vector, color);
             }
         }

@@ -14,7 +14,7 @@ namespace TorveFen {
 		public static void DrawCursor(SpriteBatch mySpriteBatch, int x, int y) {
 			// Opacity swings between 126 and 252 with the cosine. With the animation off it stays
 			// at 252, the maximum.
-			int currentCursorOpacity = 189 + (int)(Convert.ToDouble(63) * (Globals.Options.CursorAnimationEnabled ? Math.Cos(CursorAnimationAngle) : 1.0));
+			int currentCursorOpacity = 189 + (int)(63 * (Globals.Options.CursorAnimationEnabled ? Math.Cos(CursorAnimationAngle) : 1.0));
 
 			mySpriteBatch.Draw(Textures.Cursor,
 				new Vector2(GetSquareX(x) - ((Textures.Cursor.Width - Constants.SquareSize) / 2), GetSquareY(y) - ((Textures.Cursor.Height - Constants.SquareSize) / 2)),
@@ -53,7 +53,7 @@ namespace TorveFen {
             Vector2 vectorText = new Vector2((Constants.BoardX - vectorScoreText.X) / 2, (Constants.ScreenHeight - (vectorScoreText.Y * 2)) / 2);
             // Width is worked out from the "0" glyph times the digit count, matching the
             // monospaced drawing below.
-            Vector2 vectorScore = new Vector2((int)((Constants.BoardX - width * sScore.Length) / 2), vectorText.Y + vectorScoreText.Y);
+            Vector2 vectorScore = new Vector2((Constants.BoardX - width * sScore.Length) / 2, vectorText.Y + vectorScoreText.Y);
             Vector2 vectorShadow = new Vector2(3, 3);
 
 			// Shadow

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -32,7 +31,6 @@ namespace TorveFen
         {
             base.Initialize();
 
-            string CurrentLanguage = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
             Texts.LoadEnglish();
 
             // The display reports no refresh rate here, so 60 is assumed.

@@ -139,7 +139,7 @@ namespace TorveFen
 
             for (int i = 0; i <= Grid.GetUpperBound(0); i++)
                 for (int j = 0; j <= Grid.GetUpperBound(1); j++)
-                    Grid[i, j] = new CNode(i, j, Balls[i, j] == null ? true : false);
+                    Grid[i, j] = new CNode(i, j, Balls[i, j] == null);
 
             // The start cell holds the moving ball itself, so it has to be walkable or the search
             // could not leave it.
