@@ -1,7 +1,3 @@
-using Microsoft.Xna.Framework;
-using System.Timers;
-using System.Xml.Serialization;
-
 namespace TorveFen
 {
     /// <summary>

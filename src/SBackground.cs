@@ -1,20 +1,5 @@
-using System.Xml.Schema;
-
 namespace TorveFen
 {
-    /// <summary>
-    /// Phase of the board animation and turn cycle.
-    /// </summary>
-    enum EGameplayState
-    {
-        NoGame,
-        BallsGrowing,
-        BallsShrinking,
-        BallMoving,
-        Playing,
-        DealingSquares,
-    }
-
     /// <summary>
     /// A background choice; FileName identifies it.
     /// </summary>
