@@ -269,7 +269,7 @@ namespace TorveFen
                     {
                         // Only one disabled entry is skipped per step; two disabled entries in a
                         // row would leave the selection on a disabled one.
-                        if (Input.IntermitentMenuUp)
+                        if (Input.IntermittentMenuUp)
                         {
                             SelectedIndex--;
                             if (SelectedIndex < 0)
@@ -287,7 +287,7 @@ namespace TorveFen
                             Sounds.MenuMove.Play();
                             return;
                         }
-                        else if (Input.IntermitentMenuDown)
+                        else if (Input.IntermittentMenuDown)
                         {
                             SelectedIndex++;
                             if (SelectedIndex > MenuItems.Count - 1)
@@ -526,7 +526,7 @@ namespace TorveFen
                         bool bPlayMoveSound = false;
                         // Both axes wrap around the thumbnail grid using the array bounds, so the
                         // grid size comes only from Textures.Backgrounds.
-                        if (Input.IntermitentMenuLeft)
+                        if (Input.IntermittentMenuLeft)
                         {
                             bPlayMoveSound = true;
                             BackgroundMenuSelectedX--;
@@ -535,7 +535,7 @@ namespace TorveFen
                                 BackgroundMenuSelectedX = Textures.Backgrounds.GetUpperBound(0);
                             }
                         }
-                        if (Input.IntermitentMenuRight)
+                        if (Input.IntermittentMenuRight)
                         {
                             bPlayMoveSound = true;
                             BackgroundMenuSelectedX++;
@@ -544,7 +544,7 @@ namespace TorveFen
                                 BackgroundMenuSelectedX = 0;
                             }
                         }
-                        if (Input.IntermitentMenuUp)
+                        if (Input.IntermittentMenuUp)
                         {
                             bPlayMoveSound = true;
                             BackgroundMenuSelectedY--;
@@ -553,7 +553,7 @@ namespace TorveFen
                                 BackgroundMenuSelectedY = Textures.Backgrounds.GetUpperBound(1);
                             }
                         }
-                        if (Input.IntermitentMenuDown)
+                        if (Input.IntermittentMenuDown)
                         {
                             bPlayMoveSound = true;
                             BackgroundMenuSelectedY++;
@@ -1258,7 +1258,7 @@ namespace TorveFen
         /// Stores the screen that opened Options and resets the item list; false keeps the previous
         /// selection, which Background uses to come back to the same row.
         /// </summary>
-        public void LoadOptionsMenu(bool resetSeletedIndex)
+        public void LoadOptionsMenu(bool resetSelectedIndex)
         {
             MenuBeforeOptions = CurrentMenu;
             CurrentMenu = ECurrentMenu.Options;
@@ -1269,11 +1269,11 @@ namespace TorveFen
             MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_Vibration, new SMenuItem.ExecuteEventHandler(OptionsMenu_VibrationEventHandler), false));
             MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_ShowNext, new SMenuItem.ExecuteEventHandler(OptionsMenu_ShowNextEventHandler), false));
             MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_Pieces, new SMenuItem.ExecuteEventHandler(OptionsMenu_PiecesEventHandler), false));
-            MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_SelectBackdground, new SMenuItem.ExecuteEventHandler(OptionsMenu_SelectBackgroundEventHandler), false));
+            MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_SelectBackground, new SMenuItem.ExecuteEventHandler(OptionsMenu_SelectBackgroundEventHandler), false));
             MenuItems.Add(SMenuItem.CreateNew(Texts.OptionsMenu_Back, new SMenuItem.ExecuteEventHandler(OptionsMenu_BackAndSaveEventHandler), false));
             PanelContentGridHeight = MenuItems.Count;
             MenuItemsGridY = 0;
-            if (resetSeletedIndex)
+            if (resetSelectedIndex)
             {
                 SelectedIndex = 0;
             }
@@ -1548,7 +1548,7 @@ namespace TorveFen
 
         #endregion Options Menu Methods
 
-        #region Game Ovr Methods
+        #region Game Over Methods
 
         /// <summary>
         /// Falls back to "Player" plus the pad index when no gamer is signed in on the last used
@@ -1608,6 +1608,6 @@ namespace TorveFen
             LoadHighScoresMenu(true);
         }
 
-        #endregion Game Ovr Methods
+        #endregion Game Over Methods
     }
 }

@@ -34,11 +34,11 @@ namespace TorveFen
 			}
 		}
 
-		public CMovingText(int score, int mutiplier, Point squarePoint)
+		public CMovingText(int score, int multiplier, Point squarePoint)
 		{
 			// A multiplier of 1 or less shows only the score, for example "120"; a multiplier of 3
 			// shows "120x3".
-			Texture = CreateNumberTexture(score.ToString() + (mutiplier > 1 ? "x" + mutiplier.ToString() : ""));
+			Texture = CreateNumberTexture(score.ToString() + (multiplier > 1 ? "x" + multiplier.ToString() : ""));
 			// Adding 32 to the cell position places the text 32 pixels right and down from it;
 			// Draw uses the texture's centre as its origin.
 			Location = new Vector2(

@@ -65,7 +65,7 @@ namespace TorveFen {
 			DrawStringMonospaced(mySpriteBatch, Textures.ScoreboardSpriteFont, sScore, vectorScore, width, Color.White);
 		}
 
-		public static void Draw(SpriteBatch mySpriteBatch, bool takinScreenshot) {
+		public static void Draw(SpriteBatch mySpriteBatch, bool takingScreenshot) {
             if (GameplayState == EGameplayState.NoGame) {
                 return;
             }
@@ -82,7 +82,7 @@ namespace TorveFen {
             }
             else {
                 // The background is skipped when capturing a screenshot.
-                if (!takinScreenshot) {
+                if (!takingScreenshot) {
                     DrawBoardBack(mySpriteBatch, 1f);
                 }
 

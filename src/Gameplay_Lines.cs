@@ -72,7 +72,7 @@ namespace TorveFen {
         public static bool CheckForLines(Point startSquare) {
             int linesFound = 0;
 
-            int hLen = CheckHorizontaLine(startSquare, false);
+            int hLen = CheckHorizontalLine(startSquare, false);
             int vLen = CheckVerticalLine(startSquare, false);
             int d1Len = CheckDiagonal1Line(startSquare, false);
             int d2Len = CheckDiagonal2Line(startSquare, false);
@@ -138,7 +138,7 @@ namespace TorveFen {
         /// come after counting, because marking changes State and would cut the run short. The
         /// start square must hold a ball.
         /// </summary>
-        public static int CheckHorizontaLine(Point startSquare, bool shrink) {
+        public static int CheckHorizontalLine(Point startSquare, bool shrink) {
             int len = 1;
             CBall initialBall = BoardBalls[startSquare.X, startSquare.Y];
 
@@ -175,7 +175,7 @@ namespace TorveFen {
             }
             else {
                 if (len >= Constants.MinBallsPerLine) {
-                    CheckHorizontaLine(startSquare, true);
+                    CheckHorizontalLine(startSquare, true);
                 }
             }
 

@@ -126,7 +126,7 @@ namespace TorveFen {
 
 			#region Cursor Movement
 			// Cursor movement
-			if (Input.IntermitentLeft) {
+			if (Input.IntermittentLeft) {
 				// The cursor wraps around the board edges. The path is recomputed on every move.
 				Gameplay.CursorSquare.X -= 1;
 				if (Gameplay.CursorSquare.X < 0) {
@@ -134,21 +134,21 @@ namespace TorveFen {
 				}
 				Gameplay.FindPath();
 			}
-			if (Input.IntermitentRight) {
+			if (Input.IntermittentRight) {
 				Gameplay.CursorSquare.X += 1;
 				if (Gameplay.CursorSquare.X > 8) {
 					Gameplay.CursorSquare.X = 0;
 				}
 				Gameplay.FindPath();
 			}
-			if (Input.IntermitentUp) {
+			if (Input.IntermittentUp) {
 				Gameplay.CursorSquare.Y -= 1;
 				if (Gameplay.CursorSquare.Y < 0) {
 					Gameplay.CursorSquare.Y = 8;
 				}
 				Gameplay.FindPath();
 			}
-			if (Input.IntermitentDown) {
+			if (Input.IntermittentDown) {
 				Gameplay.CursorSquare.Y += 1;
 				if (Gameplay.CursorSquare.Y > 8) {
 					Gameplay.CursorSquare.Y = 0;

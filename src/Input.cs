@@ -18,7 +18,7 @@ namespace TorveFen
 		/// <summary>
 		/// True on a new press, or on each repeat tick while held; Update2 reloads the counter.
 		/// </summary>
-		public static bool IntermitentLeft
+		public static bool IntermittentLeft
 		{
 			get
 			{
@@ -30,7 +30,7 @@ namespace TorveFen
 			}
 		}
 
-		public static bool IntermitentRight
+		public static bool IntermittentRight
 		{
 			get
 			{
@@ -42,7 +42,7 @@ namespace TorveFen
 			}
 		}
 
-		public static bool IntermitentUp
+		public static bool IntermittentUp
 		{
 			get
 			{
@@ -54,7 +54,7 @@ namespace TorveFen
 			}
 		}
 
-		public static bool IntermitentDown
+		public static bool IntermittentDown
 		{
 			get
 			{
@@ -66,30 +66,30 @@ namespace TorveFen
 			}
 		}
 
-		public static bool IntermitentMenuLeft
+		public static bool IntermittentMenuLeft
 		{
 			get
 			{
-				return IntermitentLeft;
+				return IntermittentLeft;
 			}
 		}
 
-		public static bool IntermitentMenuRight
+		public static bool IntermittentMenuRight
 		{
 			get
 			{
-				return IntermitentRight;
+				return IntermittentRight;
 			}
 		}
 
-		public static bool IntermitentMenuUp
+		public static bool IntermittentMenuUp
 		{
-			get { return IntermitentUp; }
+			get { return IntermittentUp; }
 		}
 
-		public static bool IntermitentMenuDown
+		public static bool IntermittentMenuDown
 		{
-			get { return IntermitentDown; }
+			get { return IntermittentDown; }
 		}
 
 		public static PlayerIndex? LockedPlayerIndex = null;

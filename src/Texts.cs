@@ -20,7 +20,7 @@ namespace TorveFen
 		public static string MainMenu_HighScores;
 		public static string MainMenu_Exit;
 		public static string MainMenu_Credits;
-		public static string OptionsMenu_SelectBackdground;
+		public static string OptionsMenu_SelectBackground;
 		public static string OptionsMenu_SoundVolume;
 		public static string OptionsMenu_MusicVolume;
 		public static string OptionsMenu_Vibration;
@@ -98,7 +98,7 @@ namespace TorveFen
 			MainMenu_Credits = "Credits";
 			MainMenu_Exit = "Exit";
 
-			OptionsMenu_SelectBackdground = "Select Background";
+			OptionsMenu_SelectBackground = "Select Background";
 			OptionsMenu_SoundVolume = "Sound Volume:";
 			OptionsMenu_MusicVolume = "Music Volume:";
 			OptionsMenu_CursorAnimation = "Cursor Animation:";

@@ -289,7 +289,7 @@ namespace TorveFen.Tests
             Press(Buttons.A);
 
             Press(Buttons.DPadDown);
-            Assert.Equal(Texts.OptionsMenu_SelectBackdground, SelectedText());
+            Assert.Equal(Texts.OptionsMenu_SelectBackground, SelectedText());
             Press(Buttons.A);
             Assert.Equal(ECurrentMenu.Background, CurrentMenu());
             Press(Buttons.DPadUp);
