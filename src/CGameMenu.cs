@@ -814,27 +814,27 @@ namespace TorveFen
                 string Text = MenuItems[i].Text;
                 // Items are centred on the screen using the font they are drawn in; the selected
                 // one is bold, and its measured width includes that.
-                Vector2 g = new Vector2((Constants.ScreenWidth - Convert.ToInt32(((i == SelectedIndex) ? Textures.MenuBoldSpriteFont : Textures.MenuSpriteFont).MeasureString(Text).X)) / 2, Grid2PixelY(MenuItemGridY));
+                Vector2 Location = new Vector2((Constants.ScreenWidth - Convert.ToInt32(((i == SelectedIndex) ? Textures.MenuBoldSpriteFont : Textures.MenuSpriteFont).MeasureString(Text).X)) / 2, Grid2PixelY(MenuItemGridY));
                 // Options items are left-aligned instead, so their value controls can sit in a
                 // column to the right.
                 if (CurrentMenu == ECurrentMenu.Options)
                 {
-                    g.X = PanelRectangle.Left + PanelPaddingHorizontal;
+                    Location.X = PanelRectangle.Left + PanelPaddingHorizontal;
                 }
                 if (i == SelectedIndex)
                 {
                     // Moves only the selected item side to side by up to 2 pixels.
-                    g.X += (float)(Math.Sin(AnimationAngle) * Constants.MenuAnimationRadius);
+                    Location.X += (float)(Math.Sin(AnimationAngle) * Constants.MenuAnimationRadius);
                 }
 
                 // Display item string.
                 if (i == SelectedIndex)
                 {
-                    DrawStringWithShadowBold(MySpriteBatch, Text, g, DrawColor);
+                    DrawStringWithShadowBold(MySpriteBatch, Text, Location, DrawColor);
                 }
                 else
                 {
-                    DrawStringWithShadow(MySpriteBatch, Text, g, DrawColor);
+                    DrawStringWithShadow(MySpriteBatch, Text, Location, DrawColor);
                 }
 
                 // Display option format specific controls.

@@ -14,7 +14,7 @@ namespace TorveFen
 		Texture2D Texture;
 		int Frame;
 		float Scale;
-		int Scale2 = 60;
+		int ScaleStepDivisor = 60;
 		int Alpha = 255;
 
 		/// <summary>
@@ -134,8 +134,8 @@ namespace TorveFen
 			Frame++;
 			// The growth step falls from 1/60 by 3 in the divisor on each frame: 1/60, 1/63, 1/66
 			// and so on. Scale starts at 0, so the text grows out of nothing.
-			Scale += 1f / Scale2;
-			Scale2 += 3;
+			Scale += 1f / ScaleStepDivisor;
+			ScaleStepDivisor += 3;
 
 			// Fading waits until the text reaches 0.6 scale, after which Alpha drops by 4 per
 			// frame.

@@ -91,7 +91,7 @@ namespace TorveFen
             }
         }
 
-        public static void DeserializeFromFile<t>(string FileName, out t ObjectToDeserialize)
+        public static void DeserializeFromFile<T>(string FileName, out T ObjectToDeserialize)
         {
             GameInstance.ResetElapsedTime();
 
@@ -103,8 +103,8 @@ namespace TorveFen
                 FileName = Path.Combine(Container.Path, FileName);
                 using (FileStream ObjectFileStream = File.OpenRead(FileName))
                 {
-                    XmlSerializer ObjectXMLSerializer = new XmlSerializer(typeof(t));
-                    ObjectToDeserialize = (t)ObjectXMLSerializer.Deserialize(ObjectFileStream);
+                    XmlSerializer ObjectXMLSerializer = new XmlSerializer(typeof(T));
+                    ObjectToDeserialize = (T)ObjectXMLSerializer.Deserialize(ObjectFileStream);
                 }
             }
         }

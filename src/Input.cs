@@ -16,7 +16,8 @@ namespace TorveFen
 		public static int WaitToRepeatCounter = 0;
 
 		/// <summary>
-		/// True on a new press, or on each repeat tick while held; Update2 reloads the counter.
+		/// True on a new press, or on each repeat tick while held; UpdateWaitToRepeatCounter
+		/// reloads the counter.
 		/// </summary>
 		public static bool IntermittentLeft
 		{
@@ -95,8 +96,8 @@ namespace TorveFen
 		public static PlayerIndex? LockedPlayerIndex = null;
 
 		/// <summary>
-		/// Call once per frame before any reads. Update2 must follow the reads, or the counter
-		/// reset hides the repeat tick.
+		/// Call once per frame before any reads. UpdateWaitToRepeatCounter must follow the reads, or
+		/// the counter reset hides the repeat tick.
 		/// </summary>
 		public static void Update()
 		{
@@ -111,7 +112,7 @@ namespace TorveFen
 		/// 15 frames between repeats. A fresh press restarts the delay, so the first repeat comes
 		/// 15 frames after the press.
 		/// </summary>
-		public static void Update2()
+		public static void UpdateWaitToRepeatCounter()
 		{
 			if (WaitToRepeatCounter == 0)
 				if (PressedState.Left ||

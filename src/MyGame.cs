@@ -105,7 +105,7 @@ namespace TorveFen
                 Globals.Menu.Update();
 
                 // Runs after gameplay and menu have read this frame's input.
-                Input.Update2();
+                Input.UpdateWaitToRepeatCounter();
                 Vibration.Update();
                 UpdateWindowsAndDebugSpecific();
                 

@@ -159,39 +159,39 @@ namespace TorveFen
                 // acceptable on a small board.
                 OpenList.Sort(new Comparison<CNode>(CNode.Comparer));
 
-                CNode FNode = OpenList.First();
-                OpenList.Remove(FNode);
-                ClosedList.Add(FNode);
+                CNode CurrentNode = OpenList.First();
+                OpenList.Remove(CurrentNode);
+                ClosedList.Add(CurrentNode);
 
-                List<CNode> FNodeAdjacentNodes = FNode.GetAdjacentNodes();
+                List<CNode> CurrentNodeAdjacentNodes = CurrentNode.GetAdjacentNodes();
 
-                foreach (CNode GNode in FNodeAdjacentNodes)
+                foreach (CNode AdjacentNode in CurrentNodeAdjacentNodes)
                 {
-                    if (GNode.Walkable == false) continue;
+                    if (AdjacentNode.Walkable == false) continue;
 
                     // Closed nodes are never reopened. That holds here because a uniform step cost
                     // with a Manhattan estimate keeps the search consistent.
-                    if (ClosedList.Contains(GNode) == true) continue;
+                    if (ClosedList.Contains(AdjacentNode) == true) continue;
 
-                    if (OpenList.Contains(GNode) == false)
+                    if (OpenList.Contains(AdjacentNode) == false)
                     {
-                        OpenList.Add(GNode);
+                        OpenList.Add(AdjacentNode);
 
-                        GNode.Parent = FNode;
-                        GNode.CalculateG();
-                        GNode.CalculateH();
+                        AdjacentNode.Parent = CurrentNode;
+                        AdjacentNode.CalculateG();
+                        AdjacentNode.CalculateH();
                     }
                     else
                     {
                         // A node already in the open list is re-parented only if reaching it
-                        // through FNode is strictly cheaper.
-                        int NewGValue = GNode.CalculateGIfParentWere(FNode);
+                        // through CurrentNode is strictly cheaper.
+                        int NewGValue = AdjacentNode.CalculateGIfParentWere(CurrentNode);
 
-                        if (NewGValue < GNode.G)
+                        if (NewGValue < AdjacentNode.G)
                         {
-                            GNode.Parent = FNode;
+                            AdjacentNode.Parent = CurrentNode;
 
-                            GNode.CalculateG();
+                            AdjacentNode.CalculateG();
                         }
                     }
                 }
